@@ -24,7 +24,7 @@ public class Egg_Manager : MonoBehaviour {
     public UIParticleSystem starsParticles;
 
     [Header(" Shop ")]
-    public Shop_Manager shopManager;
+    public Specials_Shop_Manager shopManager;
 
     public static bool eggCollected = false;
     public int tapAmount = 50;

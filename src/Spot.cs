@@ -174,7 +174,9 @@ public class Spot : MonoBehaviour
         Big,
         Carpet,
         Ground,
-        Curtains
+        Curtains,
+        Asset,
+        INDEFINED
     }
     public enum Type{
         Spot,

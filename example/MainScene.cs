@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>The Main scene.</summary>
+public static class MainScene {
+    public static void Build() {
+    }
+}
