@@ -20,8 +20,7 @@ public static class Host {
         Engine.scenes["Tutorial"] = TutorialScene.Build;
         Engine.scenes["Main"] = MainScene.Build;
         SceneManager.LoadSceneAsync("Tutorial");
-        Engine.Frame();
-        Engine.Frame();
+        for (int i = 0; i < 3; i++) Engine.Frame();
     }
 
     public static void Run(string line) {
@@ -80,7 +79,7 @@ public static class Host {
     }
 
     public static void Click(string name) {
-        var go = Find(name);
+        var go = name.Contains('#') ? Find(name) : Engine.Walk().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && Reachable(g)) ?? Find(name);
         var button = go?.GetComponent<Button>();
         if (!Reachable(go) || button == null || !button.enabled || !button.interactable || button.image == null || !button.image.raycastTarget) {
             Console.WriteLine("Nothing to click at " + name);
@@ -136,11 +135,14 @@ public static class Host {
     /// <summary>The player (or OTHER) touches NAME, reported as the physics engine would.</summary>
     public static void Hit(string name, string other) {
         GameObject b = Need(name), a = other == null ? GameObject.FindWithTag("Player") : Need(other);
-        Collider2D ca = a?.GetComponent<Collider2D>(), cb = b?.GetComponent<Collider2D>();
-        if (ca == null || cb == null || !ca.enabled || !cb.enabled || !a.activeInHierarchy || !b.activeInHierarchy) {
-            Console.WriteLine("No contact with " + name);
-            return;
-        }
+        if (a != null && b != null && !Touch(b, a)) Console.WriteLine("No contact with " + name);
+    }
+
+    /// <summary>OnTriggerEnter2D to both when either collider is a trigger, else OnCollisionEnter2D;
+    /// nothing when a collider is missing, disabled or inactive.</summary>
+    public static bool Touch(GameObject b, GameObject a) {
+        Collider2D ca = a.GetComponent<Collider2D>(), cb = b.GetComponent<Collider2D>();
+        if (ca == null || cb == null || !ca.enabled || !cb.enabled || !a.activeInHierarchy || !b.activeInHierarchy) return false;
         if (ca.isTrigger || cb.isTrigger) {
             a.SendMessage("OnTriggerEnter2D", cb);
             b.SendMessage("OnTriggerEnter2D", ca);
@@ -148,6 +150,7 @@ public static class Host {
             a.SendMessage("OnCollisionEnter2D", new Collision2D(cb));
             b.SendMessage("OnCollisionEnter2D", new Collision2D(ca));
         }
+        return true;
     }
 
     /// <summary>Sends METHOD to NAME's behaviours, as an animation event would.</summary>

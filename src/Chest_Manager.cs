@@ -96,7 +96,7 @@ public class Chest_Manager : MonoBehaviour
 
     private void UpdateChestPos(int p)
     {
-        chestIndex = p / (chestEveryXlevel-1);
+        chestIndex = p / chestEveryXlevel;
         if (chestIndex < chestSpots.Length)
         {
             SetupChest();

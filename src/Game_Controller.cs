@@ -95,6 +95,7 @@ public class Game_Controller : MonoBehaviour {
         dailyRewardGO.SetActive(true);
         chestManager = GetComponent<Chest_Manager>();
         initialPlayerPos = Player.transform.position;
+        initialCameraPos = Camera.main.transform.position;
         InitValuesFromPrefs();
         SetMenu();
         UpdateLevelMenuText();
@@ -140,6 +141,7 @@ public class Game_Controller : MonoBehaviour {
         state = GameState.ENTRACTE;
         DisableAllCgs();
         newEntracte.SetActive(true);
+        Entracte_Animation.canAnimate = true;
     }
 
     public void SetGame()
@@ -252,6 +254,7 @@ public class Game_Controller : MonoBehaviour {
         Invoke("SetLevelsMap", 2f);
 
         newEntracte.SetActive(true);
+        Entracte_Animation.canAnimate = true;
 
 
         gameoverCounter++;
@@ -287,6 +290,7 @@ public class Game_Controller : MonoBehaviour {
         Present_Manager.counter++;
         Invoke("SetLevelsMap", 2f);
         newEntracte.SetActive(true);
+        Entracte_Animation.canAnimate = true;
 
         gameoverCounter++;
 
