@@ -99,7 +99,10 @@ public static class Host {
     /// <summary>Presses on NAME, moves the pointer to TARGET over a few frames and lets go there.</summary>
     public static void Drag(string name, string target) {
         GameObject go = Need(name), to = Need(target);
-        if (go == null || to == null) return;
+        if (go != null && to != null) Drag(go, to);
+    }
+
+    public static void Drag(GameObject go, GameObject to) {
         var data = new PointerEventData(EventSystem.current);
         Vector3 from = go.transform.position, end = to.transform.position;
         var button = go.GetComponent<Button>();
