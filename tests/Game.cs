@@ -13,11 +13,14 @@ using Xunit;
 public static class Game {
     static List<(FieldInfo field, object value)> statics;
 
+    static string lastData;
+
     public static string NewData() {
+        if (lastData != null) Directory.Delete(lastData, true);
         string dir = Path.Combine(Path.GetTempPath(), "cookie-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         Environment.SetEnvironmentVariable("GAME_DATA", dir);
-        return dir;
+        return lastData = dir;
     }
 
     public static void Launch(string data = null, Action<string> beforeStart = null) {
@@ -41,7 +44,7 @@ public static class Game {
 
     /// <summary>Launches into Main as a returning player: tutorial seen, five hearts and the refill
     /// countdown saved by the last session, then the given saved values.</summary>
-    public static void Main(params (string key, object value)[] prefs) {
+    public static void LaunchMain(params (string key, object value)[] prefs) {
         string data = NewData();
         PlayerPrefs.SetInt("TUTORIAL", 42);
         PlayerPrefs.SetInt("FIRSTGAME", 28);

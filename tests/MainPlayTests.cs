@@ -10,7 +10,7 @@ public class MainPlayTests {
     // Job 5: the menu at start.
     [Fact]
     public void MenuShowsSavedTotalsLevelAndHearts() {
-        Game.Main(("STARS", 12), ("BEST", 30), ("GOLDENTICKETS", 4), ("LEVEL", 2));
+        Game.LaunchMain(("STARS", 12), ("BEST", 30), ("GOLDENTICKETS", 4), ("LEVEL", 2));
         Assert.Equal((12, 30, 4), (Game_Controller.STARS, Game_Controller.BEST, Game_Controller.GOLDENTICKETS));
         Game.Wait(0.1f);
         string shown = Game.Shown();
@@ -38,7 +38,7 @@ public class MainPlayTests {
     // Job 6: the levels map.
     [Fact]
     public void LevelsMapUnlocksUpToProgressionWithChestAndTickets() {
-        Game.Main(("PROGRESSION", 31), ("GOLDENTICKETS", 4));
+        Game.LaunchMain(("PROGRESSION", 31), ("GOLDENTICKETS", 4));
         Game_Controller.hasCollectedRoomChest = true;
         Game.Run("click Game_Controller.SetLevelsMap");
         Assert.Equal(1, Game.Group("LEVELSMAP").alpha);
@@ -58,7 +58,7 @@ public class MainPlayTests {
     // Job 7: starting a level spends a heart and spawns it; with no hearts the panel opens.
     [Fact]
     public void StartingALevelSpendsAHeartOrOpensNoMoreLives() {
-        Game.Main();
+        Game.LaunchMain();
         Game.Play(1);
         Assert.Equal(Game_Controller.GameState.GAME, State);
         Assert.Equal(4, PlayerPrefs.GetInt("HEARTS"));
@@ -69,7 +69,7 @@ public class MainPlayTests {
         Assert.Contains("Analytics level_start level_index=1", Game.Log);
         Assert.NotNull(Game.Get<SpriteRenderer>("Background_Manager").sprite);
 
-        Game.Main(("HEARTS", 0));
+        Game.LaunchMain(("HEARTS", 0));
         Game.Play(1);
         Assert.True(Game.Find("noMoreLivesPanel").activeSelf);
         Assert.Equal(0, PlayerPrefs.GetInt("HEARTS"));
@@ -80,7 +80,7 @@ public class MainPlayTests {
     // Job 8: jumping, bouncing and scoring once a platform, breaking, sliding, camera, progression.
     [Fact]
     public void CookieBouncesScoresOnceAndSlidesWithinBounds() {
-        Game.Main();
+        Game.LaunchMain();
         Game.Play(1);
         var cookie = Game.Cookie;
         Assert.Equal(10, cookie._rigidbody.velocity.y);
@@ -122,7 +122,7 @@ public class MainPlayTests {
     // Job 9: the pickups.
     [Fact]
     public void PickupsGiveTheirRewards() {
-        Game.Main();
+        Game.LaunchMain();
         Game.Play(1);
         var cookie = Game.Cookie;
         var star = Game.Pickup("Star");
@@ -179,7 +179,7 @@ public class MainPlayTests {
     // Job 10: the meter drains and its emptying ends the run; full again in the menu.
     [Fact]
     public void MeterDrainsAndEmptyEndsTheRun() {
-        Game.Main();
+        Game.LaunchMain();
         Game.Play(1);
         Game.Wait(1);
         Assert.InRange(Hamburger_Manager.actualSliderValue, 94, 96);
@@ -203,7 +203,7 @@ public class MainPlayTests {
     // Job 11: landing on an enemy offers a revive; reviving immunises and flies; the countdown ends the run.
     [Fact]
     public void LandingOnAnEnemyOffersReviveThatFliesOn() {
-        Game.Main();
+        Game.LaunchMain();
         Game.Play(1);
         var cookie = Game.Cookie;
         StompEnemy();
@@ -233,7 +233,7 @@ public class MainPlayTests {
     // Job 11: two revive offers a run, then the third landing ends it; a side touch ends it at once.
     [Fact]
     public void ReviveIsOfferedTwiceARunAndSideTouchEndsIt() {
-        Game.Main();
+        Game.LaunchMain();
         Game.Play(1);
         for (int i = 0; i < 2; i++) {
             StompEnemy();
@@ -265,7 +265,7 @@ public class MainPlayTests {
     // Job 12: game over resets the score, saves, shows the interlude and the map; ads and rating.
     [Fact]
     public void GameOverSavesShowsMapAndEveryFourthPlaysAnAd() {
-        Game.Main();
+        Game.LaunchMain();
         for (int run = 1; run <= 4; run++) {
             Game.Play(1);
             Game_Controller.SCORE = 7;
@@ -289,7 +289,7 @@ public class MainPlayTests {
     // Job 13: the finish: fireworks, then the next level unlocked and rewarded.
     [Fact]
     public void FinishUnlocksTheNextLevelWithReward() {
-        Game.Main();
+        Game.LaunchMain();
         Game.Play(1);
         var cookie = Game.Cookie;
         Game.Touch(Game.Pickup("Finish"));
@@ -310,7 +310,7 @@ public class MainPlayTests {
     // Job 14: the level chest every chestEveryXlevel levels, opened for stars, lives and tickets.
     [Fact]
     public void LevelChestOpensEveryFiveLevelsAndGrantsRewards() {
-        Game.Main(("PROGRESSION", 4), ("HEARTS", 2), ("HEARTSSECONDS", 500));
+        Game.LaunchMain(("PROGRESSION", 4), ("HEARTS", 2), ("HEARTSSECONDS", 500));
         Game.Play(5);
         Game.Touch(Game.Pickup("Finish"));
         Game.Wait(4.2f);
@@ -331,7 +331,7 @@ public class MainPlayTests {
     // Job 14: after the chest at 20 the next comes at 25 and the chest stands at its spot.
     [Fact]
     public void ChestAfterTwentyComesAtTwentyFive() {
-        Game.Main(("PROGRESSION", 19));
+        Game.LaunchMain(("PROGRESSION", 19));
         var chests = Game.Gc.GetComponent<Chest_Manager>();
         chests.CheckForChestReward(20);
         Assert.Equal(Game.Find("chestSpot4").transform.position, chests.chest.transform.position);
@@ -344,7 +344,7 @@ public class MainPlayTests {
     // Job 15: one heart every maxTime seconds, with the countdown shown; time away refills.
     [Fact]
     public void HeartsRefillOverTimeAndFromTimeAway() {
-        Game.Main(("HEARTS", 3), ("HEARTSSECONDS", 2));
+        Game.LaunchMain(("HEARTS", 3), ("HEARTSSECONDS", 2));
         Game.Wait(0.1f);
         Assert.Equal("00:01", Game.Get<Text>("timerText").text);
         Game.Wait(2);
@@ -352,16 +352,16 @@ public class MainPlayTests {
         Assert.Equal(4, PlayerPrefs.GetInt("HEARTS"));
         Assert.Equal("09:59", Game.Get<Text>("timerText").text);
 
-        Game.Main(("HEARTS", 1), ("EXITDATETIME", DateTime.Now.AddSeconds(-1300).ToBinary().ToString()));
+        Game.LaunchMain(("HEARTS", 1), ("EXITDATETIME", DateTime.Now.AddSeconds(-1300).ToBinary().ToString()));
         Assert.Equal(3, Hearts_Manager.heartsCounter);
-        Game.Main(("HEARTS", 3), ("EXITDATETIME", DateTime.Now.AddHours(-5).ToBinary().ToString()));
+        Game.LaunchMain(("HEARTS", 3), ("EXITDATETIME", DateTime.Now.AddHours(-5).ToBinary().ToString()));
         Assert.Equal(5, Hearts_Manager.heartsCounter);
     }
 
     // Job 16: buying a heart for tickets at a rising price; too few tickets; the video heart.
     [Fact]
     public void NoMoreLivesSellsHeartsForTicketsOrAVideo() {
-        Game.Main(("HEARTS", 0), ("GOLDENTICKETS", 5));
+        Game.LaunchMain(("HEARTS", 0), ("GOLDENTICKETS", 5));
         Game.Play(1);
         Game.Wait(0.1f);
         Assert.Equal("2", Game.Get<Text>("goldenTicketsNeededText").text);
@@ -381,7 +381,7 @@ public class MainPlayTests {
         Game.Run("click NoMoreLivesPanel.ClosePanel");
         Assert.False(Game.Find("noMoreLivesPanel").activeSelf);
 
-        Game.Main(("GTNEEDED", 25));
+        Game.LaunchMain(("GTNEEDED", 25));
         Game.Gc.GetComponent<Hearts_Manager>().OpenNoMoreLivesPanel();
         Game.Wait(0.1f);
         Assert.Equal("20", Game.Get<Text>("goldenTicketsNeededText").text);
@@ -390,7 +390,7 @@ public class MainPlayTests {
     // Job 17: the interlude slides its items in, cycles LOADING, moves the doll, fades and resets.
     [Fact]
     public void InterludeAnimatesThenFadesAndResets() {
-        Game.Main();
+        Game.LaunchMain();
         Game.Play(1);
         var entracte = UnityEngine.Object.FindObjectOfType<Game_Controller>().newEntracte.GetComponent<Entracte_Animation>();
         Vector3 cloud = entracte.Cloud.transform.position, doll = entracte.Doll.transform.position;
@@ -408,7 +408,7 @@ public class MainPlayTests {
     // Job 18: enemies patrol and bob, stars spin, chance hides pickups, eggs stay away once collected.
     [Fact]
     public void WorldMovesAndChanceDecides() {
-        Game.Main();
+        Game.LaunchMain();
         Game.Play(1);
         var enemy = Game.Pickup("Enemy").GetComponent<Enemy_Movement>();
         float x0 = enemy.transform.position.x, y0 = enemy.transform.position.y, minX = x0, maxX = x0, minY = y0, maxY = y0;
@@ -423,7 +423,7 @@ public class MainPlayTests {
         Assert.InRange(x0 - minX, 0.95f, 1.05f);
         Assert.True(flipped && maxY - minY > 0.5f);
 
-        Game.Main();
+        Game.LaunchMain();
         Game.Play(1);
         var star = Game.Pickup("Star");
         Game.Wait(0.5f);
@@ -446,7 +446,7 @@ public class MainPlayTests {
     // Job 19: backgrounds by progression; the best line at the saved best, rising and saved on the menu.
     [Fact]
     public void BackgroundAndBestLine() {
-        Game.Main(("BestDistance", 5f));
+        Game.LaunchMain(("BestDistance", 5f));
         var bgm = Game.Get<Background_Manager>("Background_Manager");
         var best = Game.Find("Best");
         Assert.True(best.activeSelf);
@@ -462,7 +462,7 @@ public class MainPlayTests {
         Game.Gc.SetMenu();
         Assert.Equal(best.transform.position.y, PlayerPrefs.GetFloat("BestDistance"));
 
-        Game.Main(("PROGRESSION", 30), ("BestDistance", 1f));
+        Game.LaunchMain(("PROGRESSION", 30), ("BestDistance", 1f));
         Assert.False(Game.Find("Best").activeSelf);
         Game.Get<Background_Manager>("Background_Manager").ChangeBackground();
         Assert.Equal("background candy", Game.Get<SpriteRenderer>("Background_Manager").sprite.name);

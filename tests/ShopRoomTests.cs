@@ -9,7 +9,7 @@ public class ShopRoomTests {
     // Job 20: the shop and its tabs.
     [Fact]
     public void ShopOpensOnCookiesAndSwitchesTabs() {
-        Game.Main(("GOLDENTICKETS", 7));
+        Game.LaunchMain(("GOLDENTICKETS", 7));
         Game.Run("click Game_Controller.SetShop");
         Assert.Equal((1f, "7"), (Group("SHOP").alpha, Game.Get<Text>("goldenTicketCountText").text));
         Assert.Equal((1f, 0f, 0f), (Group("cookiesScrollView").alpha, Group("trailsScrollView").alpha, Group("specialsScrollView").alpha));
@@ -25,7 +25,7 @@ public class ShopRoomTests {
     // Job 21: specials bought with golden tickets, kept after a restart.
     [Fact]
     public void SpecialsAreBoughtWithTicketsAndStayUnlocked() {
-        Game.Main(("GOLDENTICKETS", 7));
+        Game.LaunchMain(("GOLDENTICKETS", 7));
         Game.Run("click Game_Controller.SetShop", "click specialsButton");
         Assert.Null(Game.Find("Lock0"));
         Assert.Equal("special cookie 2", Game.Get<Image>("SpecialImage2").sprite.name);
@@ -48,7 +48,7 @@ public class ShopRoomTests {
     // Job 22: trails set the material and the particles.
     [Fact]
     public void TrailButtonsSetMaterialAndParticles() {
-        Game.Main();
+        Game.LaunchMain();
         Game.Run("click Game_Controller.SetShop", "click trailsButton", "click Trail0");
         var trail = Game.Get<TrailRenderer>("Player");
         Assert.Equal("trail 0", trail.material.name);
@@ -64,7 +64,7 @@ public class ShopRoomTests {
     // Job 23: a trail unlocked by watching videos; skipped ones do not count.
     [Fact]
     public void TrailVideosCountToTheUnlock() {
-        Game.Main();
+        Game.LaunchMain();
         Game.Run("click Game_Controller.SetShop", "click trailsButton", "click Trail_Shop_Video");
         Assert.Equal((1, "2"), (PlayerPrefs.GetInt("VIDEOSWATCHEDtrail_01"), Game.Get<Text>("adsToWatchText").text));
         Game.Run("ad skipped", "click Trail_Shop_Video");
@@ -79,7 +79,7 @@ public class ShopRoomTests {
     // Job 24: the egg costs 150 stars, fills with taps and hatches a shop character.
     [Fact]
     public void EggHatchesARandomSpecial() {
-        Game.Main(("STARS", 149));
+        Game.LaunchMain(("STARS", 149));
         Egg_Manager.eggCollected = true;
         Game.Gc.SetMenu();
         Game.Run("click Egg_Manager.OpenEggPanel");
@@ -102,7 +102,7 @@ public class ShopRoomTests {
     // Job 25: the present every showPresentEvery rounds reveals 100 stars.
     [Fact]
     public void PresentShowsEveryThirdRoundAndGivesStars() {
-        Game.Main();
+        Game.LaunchMain();
         for (int round = 1; round <= 3; round++) {
             Assert.Equal(0, Group("PRESENTBUTTON").alpha);
             Game.Play(1);
@@ -121,7 +121,7 @@ public class ShopRoomTests {
     // Job 26: the rewarded video pays LEVEL*49+128 stars; hiding the canvas opens merch once above level 1.
     [Fact]
     public void RewardedVideoPaysAndMerchShowsOnce() {
-        Game.Main(("LEVEL", 3));
+        Game.LaunchMain(("LEVEL", 3));
         Game.Run("click Game_Controller.ShowRewardedVideoPanel", "click UnityAdsButton");
         Assert.Equal(3 * 49 + 128, Game_Controller.STARS);
         Assert.Equal(0, Group("PRESENTAFTERLEVEL").alpha);
@@ -137,7 +137,7 @@ public class ShopRoomTests {
     // Job 27: merch, rating, privacy and store links.
     [Fact]
     public void LinksOpenAndPanelsClose() {
-        Game.Main();
+        Game.LaunchMain();
         Game.Run("click Game_Controller.OpenMerchCanvas", "click TeeshirtManager.OpenTeeshirtLink", "click TeeshirtManager.OpenTanktopLink",
             "click TeeshirtManager.OpenMugLink", "click TeeshirtManager.OpenPhoneCaseLink", "click TeeshirtManager.ClosePanel");
         Assert.False(Game.Find("merchCanvas").activeSelf);
@@ -154,7 +154,7 @@ public class ShopRoomTests {
     // Job 28: settings toggles, saved, kept after a restart; vibration off keeps the game over quiet.
     [Fact]
     public void SettingsToggleAndPersist() {
-        Game.Main();
+        Game.LaunchMain();
         Game.Run("click Game_Controller.SetSettings", "click musicButton", "click soundsButton", "click vibrationButton");
         var sm = Object.FindObjectOfType<Sounds_Manager>();
         Assert.Equal((0f, 0f), (sm.BackgroundMusic.volume, sm.Jump.volume));
@@ -174,7 +174,7 @@ public class ShopRoomTests {
     // Job 29: the sound events.
     [Fact]
     public void SoundsPlayAndStop() {
-        Game.Main();
+        Game.LaunchMain();
         var sm = Object.FindObjectOfType<Sounds_Manager>();
         Game.Run("call Sounds_Manager PlayBackgroundMusic", "call Sounds_Manager PlayButtonSound");
         Assert.True(sm.BackgroundMusic.isPlaying && sm.Button.isPlaying);
@@ -187,7 +187,7 @@ public class ShopRoomTests {
     // Job 30: the room, editing, its tabs and pages.
     [Fact]
     public void RoomEditingTabsAndPages() {
-        Game.Main();
+        Game.LaunchMain();
         Game.Run("click Game_Controller.SetRoom");
         Assert.True(Game.Find("roomCanvas").activeSelf);
         Game.Run("click Room_Global_Panel.DisableEditing");
@@ -221,7 +221,7 @@ public class ShopRoomTests {
     // Job 31: furnishing a free spot, replacing an occupied one, dropping nowhere.
     [Fact]
     public void CatalogueItemsFurnishSpots() {
-        Game.Main(("ObjectState01", 1));
+        Game.LaunchMain(("ObjectState01", 1));
         OpenPage(0, 0);
         Game.Run("drag Item0_0 WallSpot1");
         Assert.Equal("Wall 0.0", Placed("WallSpot1").GetComponent<Image>().sprite.name);
@@ -241,7 +241,7 @@ public class ShopRoomTests {
     // Job 32: moving a placed item while editing.
     [Fact]
     public void PlacedItemsMoveStayOrLeave() {
-        Game.Main();
+        Game.LaunchMain();
         OpenPage(0, 0);
         Game.Run("drag Item0_0 WallSpot1", "click RoomTab0", "click Category1", "drag Item1_0 WallSpot2");
         Game.Wait(0.5f);
@@ -280,7 +280,7 @@ public class ShopRoomTests {
     // Job 33: the room comes back after a restart, secondary spots included; unlocks are restored.
     [Fact]
     public void RoomIsRestoredAfterARestart() {
-        Game.Main(("ObjectState12", 1));
+        Game.LaunchMain(("ObjectState12", 1));
         OpenPage(0, 0);
         Game.Run("drag Item0_0 WallSpot1");
         Game.Wait(0.6f);
@@ -300,7 +300,7 @@ public class ShopRoomTests {
     // Job 34: the room chest unlocks a catalogue item and shows its page.
     [Fact]
     public void RoomChestUnlocksAnItemAndOpensItsPage() {
-        Game.Main();
+        Game.LaunchMain();
         Game_Controller.hasCollectedRoomChest = true;
         Game.Run("click Game_Controller.SetLevelsMap", "click Room_Chest_Manager.OpenRoomChestReward");
         Assert.False(Game.Find("roomChestLevelsPanel").activeSelf || Game_Controller.hasCollectedRoomChest);
@@ -324,7 +324,7 @@ public class ShopRoomTests {
     // Job 36: the daily wheel turns to a slot drawn with the weights.
     [Fact]
     public void RouletteStopsOnAWeightedSlot() {
-        Game.Main();
+        Game.LaunchMain();
         var roulette = Object.FindObjectOfType<Roulette>();
         Assert.Equal(roulette.probability, Enumerable.Range(0, 8).Select(i => roulette.indexes.Count(x => x == i)));
         Game.Run("click Roulette.SpinRoulette");
