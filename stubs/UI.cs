@@ -11,7 +11,6 @@ namespace UnityEngine.Events {
     public class UnityEvent {
         List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
         public void Invoke() { foreach (var call in calls.ToList()) call(); }
 
         /// <summary>For Instantiate: listeners on the original's parts move to the clone's.</summary>
@@ -79,7 +78,6 @@ namespace UnityEngine.EventSystems {
     }
 
     public class PointerEventData {
-        public Vector2 position;
         public PointerEventData(EventSystem eventSystem) { }
     }
 
