@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -69,14 +70,14 @@ public static class Host {
         return go;
     }
 
-    static bool Reachable(GameObject go) {
-        if (go == null || !go.activeInHierarchy) return false;
-        for (Transform t = go.transform; t != null; t = t.parent) {
-            var cg = t.gameObject.GetComponent<CanvasGroup>();
-            if (cg != null && (!cg.interactable || !cg.blocksRaycasts)) return false;
-        }
-        return true;
+    /// <summary>The canvas groups on T and above it.</summary>
+    static IEnumerable<CanvasGroup> GroupsAbove(Transform t) {
+        for (; t != null; t = t.parent)
+            foreach (var cg in t.gameObject.GetComponents<CanvasGroup>()) yield return cg;
     }
+
+    static bool Reachable(GameObject go) =>
+        go != null && go.activeInHierarchy && GroupsAbove(go.transform).All(cg => cg.interactable && cg.blocksRaycasts);
 
     public static void Click(string name) {
         var go = name.Contains('#') ? Find(name) : Engine.Walk().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && Reachable(g)) ?? Find(name);
@@ -92,7 +93,7 @@ public static class Host {
     }
 
     static void Handlers<T>(GameObject go, Action<T> call) {
-        foreach (var h in go.GetComponentsInChildren<Component>().Where(c => c.gameObject == go).OfType<T>())
+        foreach (var h in go.GetComponents<T>())
             try { call(h); } catch (Exception e) { Debug.LogError(e.GetType().Name + ": " + e.Message); }
     }
 
@@ -162,18 +163,12 @@ public static class Host {
         if (go != null && !go.SendMessage(method)) Console.WriteLine("No " + method + " on " + name);
     }
 
-    static bool Visible(Transform t) {
-        for (; t != null; t = t.parent) {
-            var cg = t.gameObject.GetComponent<CanvasGroup>();
-            if (cg != null && cg.alpha <= 0) return false;
-        }
-        return true;
-    }
+    static bool Visible(Transform t) => GroupsAbove(t).All(cg => cg.alpha > 0);
 
     /// <summary>The visible texts, one "name: text" a line.</summary>
     public static string Show() {
         var lines = Engine.Walk().Where(t => t.gameObject.activeInHierarchy && Visible(t))
-            .SelectMany(t => t.gameObject.GetComponentsInChildren<Text>().Where(x => x.gameObject == t.gameObject))
+            .SelectMany(t => t.gameObject.GetComponents<Text>())
             .Select(x => x.name + ": " + x.text.Replace("\n", "\\n"));
         string s = string.Join("\n", lines);
         Console.WriteLine(s);
@@ -193,7 +188,7 @@ public static class Host {
         var go = Need(name);
         if (go == null) return;
         Console.WriteLine(go.name + " active=" + go.activeInHierarchy + " tag=" + go.tag + " position=" + go.transform.position);
-        foreach (var c in go.GetComponentsInChildren<Component>(true).Where(c => c.gameObject == go && !(c is Transform))) {
+        foreach (var c in go.GetComponents<Component>().Where(c => !(c is Transform))) {
             var values = c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
                 .Where(f => f.DeclaringType != typeof(UnityEngine.Object) && !typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.FieldType.Name.EndsWith("Event"))
                 .Select(f => f.Name + "=" + Describe(f.GetValue(c)))

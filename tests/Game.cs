@@ -68,11 +68,16 @@ public static class Game {
 
     public static bool Touch(GameObject thing, GameObject by = null) => Host.Touch(thing, by ?? GameObject.FindWithTag("Player"));
 
+    /// <summary>Switches on T and everything above it.</summary>
+    public static void SwitchOn(Transform t) {
+        for (; t != null; t = t.parent) t.gameObject.SetActive(true);
+    }
+
     /// <summary>The first object of the level with that name that stays in play once its platform
     /// is switched on, as the level does when the player comes near.</summary>
     public static GameObject Pickup(string name, Func<GameObject, bool> where = null) {
         foreach (var t in Level.GetComponentsInChildren<Transform>(true).Where(t => t.name == name && (where == null || where(t.gameObject)))) {
-            for (var p = t; p != null; p = p.parent) p.gameObject.SetActive(true);
+            SwitchOn(t);
             Engine.Frame();
             if (t && t.gameObject.activeInHierarchy) return t.gameObject;
         }

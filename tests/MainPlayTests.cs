@@ -429,7 +429,7 @@ public class MainPlayTests {
         Game.Wait(0.5f);
         Assert.True(star.transform.localEulerAngles.z > 0);
         var donuts = Game.Level.GetComponentsInChildren<Transform>(true).Where(t => t.name == "Donut").ToList();
-        foreach (var d in donuts) for (var p = d.parent; p != null; p = p.parent) p.gameObject.SetActive(true);
+        foreach (var d in donuts) Game.SwitchOn(d.parent);
         Engine.Frame();
         Assert.Contains(donuts, d => d.gameObject.activeSelf);
         Assert.Contains(donuts, d => !d.gameObject.activeSelf);
