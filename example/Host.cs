@@ -79,10 +79,14 @@ public static class Host {
     static bool Reachable(GameObject go) =>
         go != null && go.activeInHierarchy && GroupsAbove(go.transform).All(cg => cg.interactable && cg.blocksRaycasts);
 
+    /// <summary>Reachable, with no active child button on top of it.</summary>
+    static bool Tappable(GameObject go) =>
+        Reachable(go) && go.GetComponentsInChildren<Button>().All(b => b.gameObject == go);
+
     public static void Click(string name) {
-        var go = name.Contains('#') ? Find(name) : Engine.Walk().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && Reachable(g)) ?? Find(name);
+        var go = name.Contains('#') ? Find(name) : Engine.Walk().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && Tappable(g)) ?? Find(name);
         var button = go?.GetComponent<Button>();
-        if (!Reachable(go) || button == null || !button.enabled || !button.interactable || button.image == null || !button.image.raycastTarget) {
+        if (!Tappable(go) || button == null || !button.enabled || !button.interactable || button.image == null || !button.image.raycastTarget) {
             Console.WriteLine("Nothing to click at " + name);
             return;
         }
@@ -136,9 +140,11 @@ public static class Host {
         Engine.Frame();
     }
 
-    /// <summary>The player (or OTHER) touches NAME, reported as the physics engine would.</summary>
+    /// <summary>The player (or OTHER) touches NAME, the first active object of that name with a
+    /// collider, reported as the physics engine would.</summary>
     public static void Hit(string name, string other) {
-        GameObject b = Need(name), a = other == null ? GameObject.FindWithTag("Player") : Need(other);
+        GameObject b = (name.Contains('#') ? null : Engine.Walk().Select(t => t.gameObject)
+            .FirstOrDefault(g => g.name == name && g.activeInHierarchy && g.GetComponent<Collider2D>() != null)) ?? Need(name), a = other == null ? GameObject.FindWithTag("Player") : Need(other);
         if (a != null && b != null && !Touch(b, a)) Console.WriteLine("No contact with " + name);
     }
 
@@ -157,10 +163,11 @@ public static class Host {
         return true;
     }
 
-    /// <summary>Sends METHOD to NAME's behaviours, as an animation event would.</summary>
+    /// <summary>Sends METHOD to NAME's behaviours, as an animation event would: NAME must be active.</summary>
     public static void Call(string name, string method) {
         var go = Need(name);
-        if (go != null && !go.SendMessage(method)) Console.WriteLine("No " + method + " on " + name);
+        if (go != null && !go.activeInHierarchy) Console.WriteLine(name + " is not active");
+        else if (go != null && !go.SendMessage(method)) Console.WriteLine("No " + method + " on " + name);
     }
 
     static bool Visible(Transform t) => GroupsAbove(t).All(cg => cg.alpha > 0);
@@ -183,11 +190,11 @@ public static class Host {
         _ => v.ToString()
     };
 
-    /// <summary>NAME's active state, position and its components' public values.</summary>
+    /// <summary>NAME's active state, position, rotation and its components' public values.</summary>
     public static void Inspect(string name) {
         var go = Need(name);
         if (go == null) return;
-        Console.WriteLine(go.name + " active=" + go.activeInHierarchy + " tag=" + go.tag + " position=" + go.transform.position);
+        Console.WriteLine(go.name + " active=" + go.activeInHierarchy + " tag=" + go.tag + " position=" + go.transform.position + " rotation=" + go.transform.localEulerAngles);
         foreach (var c in go.GetComponents<Component>().Where(c => !(c is Transform))) {
             var values = c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
                 .Where(f => f.DeclaringType != typeof(UnityEngine.Object) && !typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.FieldType.Name.EndsWith("Event"))

@@ -214,6 +214,10 @@ public static partial class MainScene {
         BuildSettings(canvas, gc, SM);
         BuildRoom(canvas, gc, SM, prefabs);
         prefabs.SetActive(false);
+
+        // As the inspector sets them: the music plays on awake and every button's On Click plays the button sound.
+        SM.BackgroundMusic.Play();
+        foreach (var b in Engine.Walk().SelectMany(t => t.gameObject.GetComponents<Button>())) b.onClick.AddListener(SM.PlayButtonSound);
     }
 
     /// <summary>A platform prefab: plain, Broken, with an Enemy, an egg platform, or carrying a pickup.</summary>

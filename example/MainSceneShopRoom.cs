@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using static Build;
@@ -36,6 +37,7 @@ public static partial class MainScene {
             specials.specialsSprites[i] = Spr("special cookie " + i);
             var slot = Btn("Special" + i, specials.transform, null, 200 + 300 * (i % 3), 1200 - 400 * (i / 3));
             slot.gameObject.AddComponent<Character_Shop>().price = i * 5;
+            slot.image.sprite = specials.specialsSprites[i];
             if (i > 0) slot.image.color = Locked;
             Txt("price", Img("SpecialImage" + i, slot.transform).transform);
             Btn("Lock" + i, slot.transform);
@@ -166,6 +168,8 @@ public static partial class MainScene {
         var cookie = Add<Room_Cookie>("roomCookie", room.transform);
         cookie.jumpSound = Sound("roomJumpSound", cookie.transform);
         cookie.blinkSound = Sound("roomBlinkSound", cookie.transform);
+        var settings = Object.FindObjectOfType<Settings_Manager>();
+        settings.sounds = settings.sounds.Concat(new[] { cookie.jumpSound, cookie.blinkSound }).ToArray();
         room.roomCookie = cookie.gameObject;
         room.roomCookieShadow = Img("roomCookieShadow", room.transform).gameObject;
         foreach (var g in new[] { room.enableEditingButton, room.roomCookie, room.roomCookieShadow }) g.SetActive(false);

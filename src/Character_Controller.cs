@@ -369,6 +369,7 @@ public class Character_Controller : MonoBehaviour {
         GetComponent<Collider2D>().enabled = true;
         progressionSlider.value = 0;
         canCheckFinish = false;
+        videoCounter = 0;
     }
 
     /// <summary>
@@ -394,6 +395,7 @@ public class Character_Controller : MonoBehaviour {
         transform.position = initialPos + new Vector2(0, 1);
         // A game over from any cause sets the meter slider back to full for the next run.
         HamburgerSlider.value = HamburgerSlider.maxValue;
+        Hamburger_Manager.actualSliderValue = HamburgerSlider.maxValue;
     }
 
     void CheckIfBlocked(){

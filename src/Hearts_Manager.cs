@@ -128,6 +128,8 @@ UpdateUI();
 
             heartsCounter = 5;
 
+            UpdateUI();
+
         }
 
 

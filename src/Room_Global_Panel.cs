@@ -134,7 +134,7 @@ public class Room_Global_Panel : MonoBehaviour {
 
 		for (int c = 0; c < t_content.childCount; c++) {
 
-			foreach (Button t_button in t_content.GetChild(c).GetComponentsInChildren<Button>()) {
+			foreach (Button t_button in t_content.GetChild(c).GetComponentsInChildren<Button>(true)) {
 
 				int t_index = l;
 

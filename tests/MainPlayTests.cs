@@ -200,7 +200,7 @@ public class MainPlayTests {
         return enemy;
     }
 
-    // Job 11: landing on an enemy offers a revive; reviving immunises and flies; the countdown ends the run.
+    // Job 11: landing on an enemy offers a revive; reviving immunises and flies; the countdown ends the run; each run has its offers.
     [Fact]
     public void LandingOnAnEnemyOffersReviveThatFliesOn() {
         Game.LaunchMain();
@@ -228,9 +228,14 @@ public class MainPlayTests {
         Game.Wait(5.1f);
         Assert.True(cookie.canDie);
         Assert.Equal(Game_Controller.GameState.GAME, State);
+
+        EndRun();
+        Game.Play(1);
+        StompEnemy();
+        Assert.Equal(1, Game.Group("REVIVE").alpha);
     }
 
-    // Job 11: two revive offers a run, then the third landing ends it; a side touch ends it at once.
+    // Job 11: two revive offers a run, then the third landing ends it with the meter full again; a side touch ends it at once.
     [Fact]
     public void ReviveIsOfferedTwiceARunAndSideTouchEndsIt() {
         Game.LaunchMain();
@@ -249,6 +254,7 @@ public class MainPlayTests {
         Assert.NotEqual(Game_Controller.GameState.GAME, State);
 
         Game.Wait(3);
+        Assert.Equal(Game.Get<Slider>("HamburgerSlider").maxValue, Hamburger_Manager.actualSliderValue);
         Game.Play(1);
         var side = Game.Pickup("EnemyTrigger");
         Game.Touch(side);
@@ -356,6 +362,8 @@ public class MainPlayTests {
         Assert.Equal(3, Hearts_Manager.heartsCounter);
         Game.LaunchMain(("HEARTS", 3), ("EXITDATETIME", DateTime.Now.AddHours(-5).ToBinary().ToString()));
         Assert.Equal(5, Hearts_Manager.heartsCounter);
+        Game.LaunchMain(("HEARTSSECONDS", 2), ("EXITDATETIME", DateTime.Now.AddSeconds(-5).ToBinary().ToString()));
+        Assert.Equal(("5", 5), (Game.Get<Text>("heartsCounterText").text, PlayerPrefs.GetInt("HEARTS")));
     }
 
     // Job 16: buying a heart for tickets at a rising price; too few tickets; the video heart.

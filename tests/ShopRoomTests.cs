@@ -48,7 +48,7 @@ public class ShopRoomTests {
     // Job 22: trails set the material and the particles.
     [Fact]
     public void TrailButtonsSetMaterialAndParticles() {
-        Game.LaunchMain();
+        Game.LaunchMain(("VIDEOSWATCHEDtrail_01", 3));
         Game.Run("click Game_Controller.SetShop", "click trailsButton", "click Trail0");
         var trail = Game.Get<TrailRenderer>("Player");
         Assert.Equal("trail 0", trail.material.name);
@@ -91,8 +91,8 @@ public class ShopRoomTests {
         Assert.Equal(20, Game.Get<Slider>("eggHatchSlider").value);
         Assert.True(Enumerable.Range(1, 5).All(i => PlayerPrefs.GetInt("SPECIALS" + i) == 0));
         Game.Run("click Egg_Manager.Tap");
-        int unlocked = Enumerable.Range(0, 6).Single(i => i > 0 ? PlayerPrefs.GetInt("SPECIALS" + i) == 1 : Game.Get<Image>("unlockedEggImage").sprite.name == "Special0");
-        Assert.Equal("Special" + unlocked, Game.Get<Image>("unlockedEggImage").sprite.name);
+        int unlocked = Enumerable.Range(0, 6).Single(i => i > 0 ? PlayerPrefs.GetInt("SPECIALS" + i) == 1 : Game.Get<Image>("unlockedEggImage").sprite.name == "special cookie 0");
+        Assert.Equal("special cookie " + unlocked, Game.Get<Image>("unlockedEggImage").sprite.name);
         Game.Wait(2.1f);
         Assert.True(Game.Get<Image>("unlockedEggImage").enabled);
         Game.Wait(4);
@@ -319,6 +319,8 @@ public class ShopRoomTests {
         Game.Wait(0.2f);
         Assert.True(item.GetComponent<Button>().interactable);
         Assert.False(other.GetComponent<Button>().interactable);
+        Game.Run("click RoomTab5", "click Category14");
+        Assert.True(Game.Find("secondScrollRect").activeSelf && Game.Find("secondPage14").activeSelf);
     }
 
     // Job 36: the daily wheel turns to a slot drawn with the weights.
