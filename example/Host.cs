@@ -79,12 +79,16 @@ public static class Host {
     static bool Reachable(GameObject go) =>
         go != null && go.activeInHierarchy && GroupsAbove(go.transform).All(cg => cg.interactable && cg.blocksRaycasts);
 
+    /// <summary>The first object named NAME that passes WHERE, in scene order; none for NAME#N.</summary>
+    static GameObject FirstNamed(string name, Func<GameObject, bool> where) =>
+        name.Contains('#') ? null : Engine.Walk().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && where(g));
+
     /// <summary>Reachable, with no active child button on top of it.</summary>
     static bool Tappable(GameObject go) =>
         Reachable(go) && go.GetComponentsInChildren<Button>().All(b => b.gameObject == go);
 
     public static void Click(string name) {
-        var go = name.Contains('#') ? Find(name) : Engine.Walk().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && Tappable(g)) ?? Find(name);
+        var go = FirstNamed(name, Tappable) ?? Find(name);
         var button = go?.GetComponent<Button>();
         if (!Tappable(go) || button == null || !button.enabled || !button.interactable || button.image == null || !button.image.raycastTarget) {
             Console.WriteLine("Nothing to click at " + name);
@@ -143,8 +147,7 @@ public static class Host {
     /// <summary>The player (or OTHER) touches NAME, the first active object of that name with a
     /// collider, reported as the physics engine would.</summary>
     public static void Hit(string name, string other) {
-        GameObject b = (name.Contains('#') ? null : Engine.Walk().Select(t => t.gameObject)
-            .FirstOrDefault(g => g.name == name && g.activeInHierarchy && g.GetComponent<Collider2D>() != null)) ?? Need(name), a = other == null ? GameObject.FindWithTag("Player") : Need(other);
+        GameObject b = FirstNamed(name, g => g.activeInHierarchy && g.GetComponent<Collider2D>() != null) ?? Need(name), a = other == null ? GameObject.FindWithTag("Player") : Need(other);
         if (a != null && b != null && !Touch(b, a)) Console.WriteLine("No contact with " + name);
     }
 
