@@ -155,10 +155,9 @@ public static partial class MainScene {
                 }
             }
         }
-        // Spots without side spots come first: a restored secondary spot reads its owner two places before it.
         var count = new Dictionary<Spot.SpotType, int>();
-        foreach (var (type, x, y) in new[] { (Spot.SpotType.Ground, 540, 450), (Spot.SpotType.Carpet, 540, 700), (Spot.SpotType.Wall, 250, 1400), (Spot.SpotType.Wall, 830, 1400),
-                 (Spot.SpotType.Window, 540, 1650), (Spot.SpotType.Small, 250, 950), (Spot.SpotType.Small, 830, 950), (Spot.SpotType.Big, 540, 1100) }) {
+        foreach (var (type, x, y) in new[] { (Spot.SpotType.Wall, 250, 1400), (Spot.SpotType.Wall, 830, 1400), (Spot.SpotType.Window, 540, 1650), (Spot.SpotType.Small, 250, 950),
+                 (Spot.SpotType.Small, 830, 950), (Spot.SpotType.Big, 540, 1100), (Spot.SpotType.Ground, 540, 450), (Spot.SpotType.Carpet, 540, 700) }) {
             count[type] = count.GetValueOrDefault(type) + 1;
             RoomSpot(type + "Spot" + count[type], spotsPanel.transform, x, y, type, room, prefab.gameObject, false);
         }

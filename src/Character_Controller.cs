@@ -258,6 +258,7 @@ public class Character_Controller : MonoBehaviour {
         }else if (collision.transform.tag == "Enemy" 
                   && !isDead 
                   && !jetpack.enabled
+                  && canDie
                   ){
             isDead = true;
             canDie = true;

@@ -150,10 +150,11 @@ public class Entracte_Animation : MonoBehaviour {
             GetComponent<CanvasGroup>().alpha -= ratio;
             yield return new WaitForSeconds(0.05f);
         }
-        // Clearing both flags and resetting positions here lets the next showing start from the
-        // stored positions.
+        // Clearing both flags, the timer and the positions here lets the next showing start from
+        // the stored positions with its full duration.
         canAnimate = false;
         playing = false;
+        thisTime = 0;
 
         ResetAllPositions();
         DisableCG(GetComponent<CanvasGroup>());

@@ -160,9 +160,10 @@ UpdateUI();
 
 
 
-        // Whole hearts earned offline. Example: maxTime 10 and 35 s away gives 3 hearts, with 5 s
-        // left over.
-        int heartsToAdd = (int)secondsElapsed / maxTime;
+        // Whole hearts earned offline, at most the 5 of the cap, counted before the cast since the
+        // seconds from the earliest DateTime pass the int range. Example: maxTime 10 and 35 s away
+        // gives 3 hearts, with 5 s left over.
+        int heartsToAdd = (int)Math.Min(secondsElapsed / maxTime, 5);
 
         if (heartsToAdd > 0)
 
@@ -184,7 +185,7 @@ UpdateUI();
 
             // The leftover seconds are taken off the countdown that was saved on exit, then capped
             // at maxTime.
-            int extraSeconds = (int)secondsElapsed % maxTime;
+            int extraSeconds = (int)(secondsElapsed % maxTime);
 
             tempSeconds -= extraSeconds;
 

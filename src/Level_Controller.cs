@@ -172,9 +172,9 @@ public class Level_Controller : MonoBehaviour
 
         int actualLevel = PlayerPrefs.GetInt("PROGRESSION");
 
-        // Unlocks every button up to and including the saved progression; index 30 and above use
-        // the candy color.
-        for (int j = 0; j <= actualLevel; j++)
+        // Unlocks every button up to and including the saved progression, past the last level
+        // only the buttons there are; index 30 and above use the candy color.
+        for (int j = 0; j <= actualLevel && j < levelButtonsPanel.childCount; j++)
 
         {
 
@@ -450,7 +450,8 @@ public class Level_Controller : MonoBehaviour
             gameController.chestManager.CheckForChestReward(level);
         }
 
-        UnlockButton(level);
+        if (level < levelButtonsPanel.childCount)
+            UnlockButton(level);
 
 
 

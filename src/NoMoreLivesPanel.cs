@@ -100,10 +100,13 @@ public class NoMoreLivesPanel : MonoBehaviour
 
 
 
-            // Each purchase raises the next price by one ticket.
+            // Each purchase raises the next price by one ticket, and the stored price with it; the
+            // charged price stays capped at 20.
             goldenTicketsNeeded++;
 
-            PlayerPrefs.SetInt("GTNEEDED", goldenTicketsNeeded);
+            PlayerPrefs.SetInt("GTNEEDED", PlayerPrefs.GetInt("GTNEEDED") + 1);
+
+            if (goldenTicketsNeeded > 20) goldenTicketsNeeded = 20;
 
             goldenTicketsNeededText.text = goldenTicketsNeeded.ToString();
 

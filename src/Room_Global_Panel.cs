@@ -269,8 +269,9 @@ public class Room_Global_Panel : MonoBehaviour {
 
 				Transform t_secondaryRef = spotsParent.GetChild (i);
 				
-				// A secondary spot's owner is the sibling two places before it.
-				Transform t_parent = spotsParent.GetChild (t_secondaryRef.GetSiblingIndex () - 2);
+				// A right spot sits directly after its owner and is always kept; a left spot sits after
+				// that right spot, two places after its owner, which decides whether it is kept.
+				Transform t_parent = i > 1 && spotsParent.GetChild (i - 1).GetComponent<Spot> ().isSecondary ? spotsParent.GetChild (i - 2) : null;
 
 				if (t_parent == null) {
 					t_secondaryRef.name = i.ToString ();

@@ -33,7 +33,8 @@ public class T_Sound_Manager : MonoBehaviour {
 
 	public void PlayBackgroundMusic(){
 		
-		// Volume is always reset to 0.3, which undoes an earlier fade.
+		// A running fade is stopped and the volume reset to 0.3, which undoes an earlier fade.
+		StopAllCoroutines ();
 		bgMusic.volume = 0.3f;
 		
 		bgMusic.Play ();

@@ -156,6 +156,8 @@ public class MainPlayTests {
         Game.Touch(Game.Pickup("Spring"));
         Assert.Equal(15, cookie._rigidbody.velocity.y);
         Assert.False(cookie.canDie);
+        Game.Touch(Game.Pickup("EnemyTrigger"));
+        Assert.Equal(Game_Controller.GameState.GAME, State);
         Game.Wait(2.1f);
         Assert.True(cookie.canDie);
 
@@ -311,6 +313,16 @@ public class MainPlayTests {
         Assert.Contains("Analytics level_complete level_index=1", Game.Log);
         Assert.Equal("Reward : +177", Game.Get<Text>("rewardText").text);
         Assert.Equal("Level\n2", Game.Get<Text>("levelMenuText").text);
+
+        Game.LaunchMain(("PROGRESSION", 59), ("LEVEL", 59));
+        Game.Play(60);
+        Game.Touch(Game.Pickup("Finish"));
+        Game.Wait(4.2f);
+        Assert.Equal((60, 60), (PlayerPrefs.GetInt("PROGRESSION"), PlayerPrefs.GetInt("LEVEL")));
+        Assert.Equal("Level\n61", Game.Get<Text>("levelMenuText").text);
+        Game.Launch(Application.persistentDataPath);
+        Game.Play(60);
+        Assert.Equal(Game_Controller.GameState.GAME, State);
     }
 
     // Job 14: the level chest every chestEveryXlevel levels, opened for stars, lives and tickets.
@@ -389,9 +401,14 @@ public class MainPlayTests {
         Game.Run("click NoMoreLivesPanel.ClosePanel");
         Assert.False(Game.Find("noMoreLivesPanel").activeSelf);
 
-        Game.LaunchMain(("GTNEEDED", 25));
+        Game.LaunchMain(("GTNEEDED", 25), ("GOLDENTICKETS", 40));
         Game.Gc.GetComponent<Hearts_Manager>().OpenNoMoreLivesPanel();
         Game.Wait(0.1f);
+        Assert.Equal("20", Game.Get<Text>("goldenTicketsNeededText").text);
+        Game.Run("click NoMoreLivesPanel.PurchaseLife");
+        Game.Gc.GetComponent<Hearts_Manager>().OpenNoMoreLivesPanel();
+        Game.Run("click NoMoreLivesPanel.PurchaseLife");
+        Assert.Equal((0, 27), (Game_Controller.GOLDENTICKETS, PlayerPrefs.GetInt("GTNEEDED")));
         Assert.Equal("20", Game.Get<Text>("goldenTicketsNeededText").text);
     }
 

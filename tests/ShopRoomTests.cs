@@ -226,12 +226,12 @@ public class ShopRoomTests {
         Game.Run("drag Item0_0 WallSpot1");
         Assert.Equal("Wall 0.0", Placed("WallSpot1").GetComponent<Image>().sprite.name);
         Assert.True(Game.Find("Item0_0").transform.GetChild(1).gameObject.activeSelf);
-        Assert.Equal("10.0", PlayerPrefs.GetString("room2"));
+        Assert.Equal("10.0", PlayerPrefs.GetString("room0"));
         Game.Run("drag Item0_1 WallSpot1");
         Game.Wait(0.1f);
         Assert.Equal("Wall 0.1", Placed("WallSpot1").GetComponent<Image>().sprite.name);
         Assert.False(Game.Find("Item0_0").transform.GetChild(1).gameObject.activeSelf);
-        Assert.Equal("10.1", PlayerPrefs.GetString("room2"));
+        Assert.Equal("10.1", PlayerPrefs.GetString("room0"));
         Game.Run("drag Item0_0 RoomTab5", "drag Item0_0 WindowSpot1");
         Assert.False(Game.Find("Item0_0").GetComponent<Dragable>().isUsed);
         Assert.Null(Placed("WallSpot2"));
@@ -256,13 +256,13 @@ public class ShopRoomTests {
         Assert.Equal(first, Placed("WallSpot1"));
         Assert.True(first.GetComponent<Image>().enabled);
         Host.Drag(Placed("WallSpot2"), Game.Find("WallSpot1"));
-        Assert.Equal("11.0", PlayerPrefs.GetString("room3"));
+        Assert.Equal("11.0", PlayerPrefs.GetString("room1"));
 
         var moved = Placed("WallSpot2");
         Game.Run("drag Item0_1 RoomTab5");
         Game.Find("WallSpot1").GetComponent<Spot>().isOccupied = false;
         Host.Drag(moved, Game.Find("WallSpot1"));
-        Assert.Equal("000", PlayerPrefs.GetString("room3"));
+        Assert.Equal("000", PlayerPrefs.GetString("room1"));
         Assert.Equal(moved.transform.parent, Game.Find("WallSpot1").transform);
 
         Host.Drag(moved, Game.Find("RoomTab5"));
