@@ -40,29 +40,28 @@ public class Spot : MonoBehaviour
             return;
         }
 
-        int occT = data.Substring(0,1).ParseFast();
-        if(occT == 1)
+        int occupiedFlag = data.Substring(0,1).ParseFast();
+        if(occupiedFlag == 1)
         {
             isOccupied = true;
-            int dotI = data.IndexOf('.');
-            int indexSection = data.Substring(1,dotI-1).ParseFast();
-            int indexItem = data.Substring(dotI+1,data.Length-dotI-1).ParseFast();
+            int dotIndex = data.IndexOf('.');
+            int indexSection = data.Substring(1,dotIndex-1).ParseFast();
+            int indexItem = data.Substring(dotIndex+1,data.Length-dotIndex-1).ParseFast();
 
             // The first child of secondScrollView holds the sections, and each section holds its
             // items in saved index order.
             Transform sect = secondScrollView.GetChild(0).GetChild(indexSection);
-            Dragable dr = sect.GetChild(indexItem).GetComponent<Dragable>();
-            dr.isUsed = true;
+            Dragable dragable = sect.GetChild(indexItem).GetComponent<Dragable>();
+            dragable.isUsed = true;
             // Item child 1 is switched on to mark the item as used in the list.
             sect.GetChild(indexItem).GetChild(1).gameObject.SetActive(true);
-            bool iisRw = dr.isRealWindow;
             Sprite spr = sect.GetChild(indexItem).GetChild(0)
             .GetComponent<UnityEngine.UI.Image>().sprite;
 
-            InstantiateImage(spr,iisRw,dr.isMirror,new Vector2(dr.secXpos,dr.secYpos));
+            InstantiateImage(spr,dragable.isRealWindow,dragable.isMirror,new Vector2(dragable.secXpos,dragable.secYpos));
             // GetChild(0) is the image made just above, so it must be instantiated first.
-            ApplyCorrection(transform.GetChild(0),dr.yCorrection,dr.xCorrection);
-            PlaceSecondarySpots(transform.GetChild(0), dr);
+            ApplyCorrection(transform.GetChild(0),dragable.yCorrection,dragable.xCorrection);
+            PlaceSecondarySpots(transform.GetChild(0), dragable);
 
         }
     }
@@ -157,9 +156,9 @@ public class Spot : MonoBehaviour
         // Side spots are placed only when the image has both of them.
         if(roomImagePrefab != null && roomImagePrefab.rightSpot != null && roomImagePrefab.leftSpot != null)
         {
-            Vector2 ivl = new Vector2(imageDragable.secXpos,imageDragable.secYpos);
-            roomImagePrefab.idealPos = ivl;
-            roomImagePrefab.PlaceSpots(ivl);
+            Vector2 idealPos = new Vector2(imageDragable.secXpos,imageDragable.secYpos);
+            roomImagePrefab.idealPos = idealPos;
+            roomImagePrefab.PlaceSpots(idealPos);
         }
         yield return null;
     }
