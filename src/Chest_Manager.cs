@@ -216,10 +216,10 @@ public class Chest_Manager : MonoBehaviour
         float randY = Random.Range(-1f, 1);
         float randZ = Random.Range(-1f, 1);
 
-        Vector3 v = new Vector3(randX, randY, randZ);
+        Vector3 direction = new Vector3(randX, randY, randZ);
         // Any direction, always 10 units long. An all-zero sample normalizes to zero and skips
         // that step.
-        Vector3 force = v.normalized * shakeMagnitude;
+        Vector3 force = direction.normalized * shakeMagnitude;
         Vector3 shakePos = im.transform.position + force;
 
         im.transform.position = shakePos;

@@ -171,12 +171,12 @@ public class Egg_Manager : MonoBehaviour {
         float x = Random.Range(-1f, 1f);
         float y = Random.Range(-1f, 1f);
         float z = Random.Range(-1f, 1f);
-        Vector3 vector = new Vector3(x, y, z);
+        Vector3 direction = new Vector3(x, y, z);
         
         Vector3 initialPos = im.transform.position;
 
         // The offset is always exactly 10 units long in a random direction.
-        Vector3 pos = initialPos + vector.normalized * shakeMagnitude;
+        Vector3 pos = initialPos + direction.normalized * shakeMagnitude;
         im.transform.position = pos;
 
     }

@@ -147,14 +147,14 @@ public class Room_Chest_Manager : MonoBehaviour {
 		float magnitude = 10f;
 		float modifX = UnityEngine.Random.Range(-1f, 1f);		
 		float modifY = UnityEngine.Random.Range(-1f, 1f);
-		float modifRotation = UnityEngine.Random.Range(-1f, 1f);		
+		float modifZ = UnityEngine.Random.Range(-1f, 1f);		
 
 
-		Vector3 dir = new Vector3(modifX, modifY, modifRotation);
+		Vector3 dir = new Vector3(modifX, modifY, modifZ);
 		// Normalizing gives a fixed 10-unit jump in a random direction. The third component moves
 		// along z.
-		Vector3 direction = im.transform.position + dir.normalized * magnitude;
-		im.transform.position = direction;
+		Vector3 finalPos = im.transform.position + dir.normalized * magnitude;
+		im.transform.position = finalPos;
 	}
 	
 	void EnableCG(CanvasGroup cg) {

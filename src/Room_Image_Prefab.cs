@@ -102,14 +102,14 @@ public class Room_Image_Prefab : MonoBehaviour {
 	void SetObjectAsNotUsed(string data) {
 		// The data is read as one skipped character, a catalogue index, a '.', then an item index.
 		// For example, "X12.4" gives 12 and 4.
-		var secondIndexOfDot = data.IndexOf('.');		
-		var imgIndex = Extns.ParseFast(data.Substring(1, secondIndexOfDot - 1));
-		var imgToSpawnIndex = Extns.ParseFast(data.Substring(secondIndexOfDot + 1, data.Length - secondIndexOfDot - 1));
+		var indexOfDot = data.IndexOf('.');		
+		var imgIndex = Extns.ParseFast(data.Substring(1, indexOfDot - 1));
+		var imgToSpawnIndex = Extns.ParseFast(data.Substring(indexOfDot + 1, data.Length - indexOfDot - 1));
 		
 		var spotParentSpot = transform.parent.GetComponent<Spot>();
-		var spotParentComponent = spotParentSpot.secondScrollView;
+		var secondScrollView = spotParentSpot.secondScrollView;
 
-		var allImgParent = spotParentComponent.GetChild(0).GetChild(imgIndex);
+		var allImgParent = secondScrollView.GetChild(0).GetChild(imgIndex);
 		allImgParent.GetChild(imgToSpawnIndex).GetComponent<Dragable>().isUsed = false;
 
 		allImgParent.GetChild(imgToSpawnIndex).GetChild(1).gameObject.SetActive(false);
