@@ -146,9 +146,7 @@ UpdateUI();
 
         // With no saved exit time this yields 0, so the elapsed time is measured from the earliest
         // DateTime and always grants enough hearts to reach the cap.
-        long temp = Convert.ToInt64(LoadExitTime());
-
-        exitDateTime = System.DateTime.FromBinary(temp);
+        exitDateTime = System.DateTime.FromBinary(Convert.ToInt64(LoadExitTime()));
 
 
 
@@ -156,7 +154,7 @@ UpdateUI();
 
         secondsElapsed = difference.TotalSeconds;
 
-        int tempSeconds = PlayerPrefs.GetInt("HEARTSSECONDS");
+        int savedSeconds = PlayerPrefs.GetInt("HEARTSSECONDS");
 
 
 
@@ -187,19 +185,19 @@ UpdateUI();
             // at maxTime.
             int extraSeconds = (int)(secondsElapsed % maxTime);
 
-            tempSeconds -= extraSeconds;
+            savedSeconds -= extraSeconds;
 
-            if (tempSeconds > maxTime)
+            if (savedSeconds > maxTime)
 
             {
 
-                tempSeconds = maxTime;
+                savedSeconds = maxTime;
 
             }
 
 
 
-            timer = TimeSpan.FromSeconds(tempSeconds);
+            timer = TimeSpan.FromSeconds(savedSeconds);
 
 
 
@@ -215,9 +213,9 @@ UpdateUI();
 
             // Countdown left on exit minus time away; a negative result means the pending heart
             // finished while the game was closed.
-            int tempCalc = tempSeconds - (int)secondsElapsed;
+            int secondsLeft = savedSeconds - (int)secondsElapsed;
 
-            if (tempCalc < 0)
+            if (secondsLeft < 0)
 
             {
 
@@ -225,19 +223,19 @@ UpdateUI();
 
                 UpdateUI();
 
-                tempCalc = -tempCalc;
+                secondsLeft = -secondsLeft;
 
-                if (tempCalc > maxTime)
+                if (secondsLeft > maxTime)
 
                 {
 
-                    tempCalc = maxTime;
+                    secondsLeft = maxTime;
 
                 }
 
 
 
-                timer = TimeSpan.FromSeconds(tempCalc);
+                timer = TimeSpan.FromSeconds(secondsLeft);
 
             }
 
@@ -245,17 +243,17 @@ UpdateUI();
 
             {
 
-                if (tempCalc > maxTime)
+                if (secondsLeft > maxTime)
 
                 {
 
-                    tempCalc = maxTime;
+                    secondsLeft = maxTime;
 
                 }
 
 
 
-                timer = TimeSpan.FromSeconds(tempCalc);
+                timer = TimeSpan.FromSeconds(secondsLeft);
 
             }
 
@@ -278,9 +276,7 @@ UpdateUI();
 
         exitDateTime = System.DateTime.Now;
 
-        string temp = exitDateTime.ToBinary().ToString();
-
-        PlayerPrefs.SetString("EXITDATETIME", temp);
+        PlayerPrefs.SetString("EXITDATETIME", exitDateTime.ToBinary().ToString());
 
 
 
@@ -337,11 +333,9 @@ UpdateUI();
 
         {
 
-            string text = string.Format("{0:D2}:{1:D2}", timer.Minutes,
+            timerText.text = string.Format("{0:D2}:{1:D2}", timer.Minutes,
 
             timer.Seconds);
-
-            timerText.text = text;
 
         }
 
