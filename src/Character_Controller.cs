@@ -447,7 +447,6 @@ public class Character_Controller : MonoBehaviour {
     Vector3 GetCorrectedMousePosition(){
         // Screen coordinates are shifted so the screen centre is (0, 0). Only the x difference is
         // used.
-        Vector3 newPos = new Vector3(Input.mousePosition.x - Screen.width/2, Input.mousePosition.y - Screen.height/2,Input.mousePosition.z);
-        return newPos;
+        return new Vector3(Input.mousePosition.x - Screen.width/2, Input.mousePosition.y - Screen.height/2,Input.mousePosition.z);
     }
 }

@@ -234,9 +234,8 @@ public class Level_Controller : MonoBehaviour
 
             //SEND ANALYTICS
 
-            var levelEvent = "level_start";
             // The analytics index is 1-based, matching the button label.
-            Analytics.CustomEvent(levelEvent, new Dictionary<string, object>
+            Analytics.CustomEvent("level_start", new Dictionary<string, object>
                 {
                     { "level_index", levelIndex + 1}
                 }
@@ -426,8 +425,7 @@ public class Level_Controller : MonoBehaviour
 
         //SEND ANALYTICS
 
-        var levelEvent = "level_complete";
-        Analytics.CustomEvent(levelEvent, new Dictionary<string, object>
+        Analytics.CustomEvent("level_complete", new Dictionary<string, object>
         {
             { "level_index", level + 1}
         }
@@ -597,7 +595,7 @@ public class Level_Controller : MonoBehaviour
 
         Vector2 chunkPos = new Vector2(0, actualY);
 
-        GameObject instantiatedPrefab = Instantiate(candyPrefabs[actualPrefab], chunkPos, Quaternion.identity, transform);
+        Instantiate(candyPrefabs[actualPrefab], chunkPos, Quaternion.identity, transform);
 
     }
 
@@ -757,7 +755,7 @@ public class Level_Controller : MonoBehaviour
 
         Vector2 chunkPos = new Vector2(0, actualY);
 
-        GameObject instantiatedPrefab = Instantiate(simplePrefabs[actualPrefab], chunkPos, Quaternion.identity, transform);
+        Instantiate(simplePrefabs[actualPrefab], chunkPos, Quaternion.identity, transform);
 
     }
 

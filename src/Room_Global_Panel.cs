@@ -195,8 +195,6 @@ public class Room_Global_Panel : MonoBehaviour {
 		
 		int t_length = spotsParent.childCount;
 		
-		string[] t_spotsData = new string[t_length];
-
 		List<string> t_data = new List<string> ();
 		
 		for (int i = 0; i < t_length; i++) {
@@ -215,9 +213,7 @@ public class Room_Global_Panel : MonoBehaviour {
 
 		}
 
-		t_spotsData = t_data.ToArray ();
-		
-		Room_Data.SaveRoomStatePrefs (t_spotsData);
+		Room_Data.SaveRoomStatePrefs (t_data.ToArray ());
 		
 	}
 
@@ -312,11 +308,9 @@ public class Room_Global_Panel : MonoBehaviour {
 
 						Dragable t_dragable = t_content.GetChild (t_objectIndex).GetComponent<Dragable> ();
 
-						bool t_isRealWindow = t_dragable.isRealWindow;
-						
 						// When the parent holds a real window, the secondary spot is left out and
 						// gets no data.
-						if (!t_isRealWindow) {
+						if (!t_dragable.isRealWindow) {
 
 							t_secondaryRef.name = i.ToString();
 							t_spots.Add (t_secondaryRef.GetComponent<Spot>());

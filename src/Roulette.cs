@@ -30,12 +30,6 @@ public class Roulette : MonoBehaviour {
 	/// </summary>
 	private void InitializeList(){
 		
-		int t_prob = 0;
-		
-		for (int i = 0; i < probability.Length; i++) {
-			t_prob += probability [i];
-		}
-		
 		for (int i = 0; i < probability.Length; i++) {
 			
 			for (int j = 0; j < probability [i]; j++) {
@@ -48,8 +42,6 @@ public class Roulette : MonoBehaviour {
 
 
 	public void SpinRoulette(){
-
-		int t_numRewards = probability.Length;
 
 		int t_randomIndex = Random.Range (0, indexes.Count);
 

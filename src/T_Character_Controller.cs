@@ -243,9 +243,7 @@ public class T_Character_Controller : MonoBehaviour {
 	private Vector3 GetCorrectedMousePosition(){
 
 		// Origin is at the screen centre. Only x differences are used.
-		Vector3 t_correctedPos = new Vector3(Input.mousePosition.x - Screen.width / 2, Input.mousePosition.y - Screen.height / 2, Input.mousePosition.z);
-
-		return t_correctedPos;
+		return new Vector3(Input.mousePosition.x - Screen.width / 2, Input.mousePosition.y - Screen.height / 2, Input.mousePosition.z);
 
 	}
 
