@@ -117,7 +117,7 @@ void Update () {
 
     void CheckIfOnSpot(){
         bool isNear = false;
-        int c = 0;
+        int closestIndex = 0;
         // Picks the nearest spot within maxDistanceFromSpot. If none is in range, nothing is
         // placed and the drop is ignored.
         float minDistance = 50000;
@@ -127,20 +127,20 @@ void Update () {
             if (distance < minDistance && distance <= DIC.maxDistanceFromSpot){
                 minDistance = distance;
                 isNear = true;
-                c = j;
+                closestIndex = j;
             }
             
         }
         if (isNear){
-            if (!availableSpots[c].isOccupied){
-                PlaceObject(c);
+            if (!availableSpots[closestIndex].isOccupied){
+                PlaceObject(closestIndex);
             }else{
-                string data = availableSpots[c].data;
+                string data = availableSpots[closestIndex].data;
                
                 SetPreviousObjectAsNotUsed(data);
-                availableSpots[c].transform.GetChild(0).GetComponent<Room_Image_Prefab>().DestroySpots();
-                Destroy(availableSpots[c].transform.GetChild(0).gameObject);
-                PlaceObject(c);
+                availableSpots[closestIndex].transform.GetChild(0).GetComponent<Room_Image_Prefab>().DestroySpots();
+                Destroy(availableSpots[closestIndex].transform.GetChild(0).gameObject);
+                PlaceObject(closestIndex);
             }
         }
     }

@@ -279,18 +279,18 @@ public class Room_Global_Panel : MonoBehaviour {
 					// the parent's data sits. A parent at sibling 5 with one secondary before it
 					// reads data[4].
 					int t_parentIndex = t_parent.GetSiblingIndex ();
-					int t_numOfSpotsOnParent = t_parentIndex;
+					int t_primarySpotsBefore = t_parentIndex;
 
 					for (int j = 0; j < t_parentIndex; j++) {
 
 						if (spotsParent.GetChild (j).GetComponent<Spot> ().isSecondary) {
-							t_numOfSpotsOnParent--;
+							t_primarySpotsBefore--;
 						}
 
 					}
 
 
-					t_parentIndex = t_numOfSpotsOnParent;
+					t_parentIndex = t_primarySpotsBefore;
 
 					string t_parentData = data [t_parentIndex];
 

@@ -58,31 +58,31 @@ public class Specials_Shop_Manager : MonoBehaviour {
 
     void AddListeners()
     {
-        int temp = 0;
+        int i = 0;
         foreach (Button specialButton in specialsButtons)
         {
-            // Copying the value gives each lambda its own index. Capturing temp would give every
+            // Copying the value gives each lambda its own index. Capturing i would give every
             // button the final count.
-            int index = temp;
+            int index = i;
             specialButton.onClick.AddListener(() =>
             {
                 SetPlayerSprite(index);
             });
 
-            temp++;
+            i++;
         }
 
         // add listeners to lock buttons
-        int temp2 = 0;
+        int j = 0;
         foreach (Button lockButton in lockButtons)
         {
-            int index = temp2;
+            int index = j;
             lockButton.onClick.AddListener(() =>
             {
                 TryPurchaseCharacter(index);
             });
 
-            temp2++;
+            j++;
         }
 
     }
