@@ -330,19 +330,18 @@ public class Game_Controller : MonoBehaviour {
     }
     IEnumerator ReviveCoroutine()
     {
-        Image i = reviveImage;
         float unfillRate = 0.003f;
-        i.fillAmount = 1;
+        reviveImage.fillAmount = 1;
         int counter = 0;
         // 0.003 per step gives about 334 steps before the timer runs out and the run ends.
-        while (i.fillAmount > 0)
+        while (reviveImage.fillAmount > 0)
         {
             counter++;
             if (counter >= 50)
             {
                 REVIVE.interactable = true;
             }
-            i.fillAmount -= unfillRate;
+            reviveImage.fillAmount -= unfillRate;
             yield return new WaitForSeconds(Time.deltaTime / 2);
         }
         DisableCG(REVIVE);
@@ -361,13 +360,12 @@ public class Game_Controller : MonoBehaviour {
         // Reward grows by 49 per level from 128: level 2 shows +226.
         rewardText.text = "Reward : +" + (levelController.level * 49 + 128);
         
-        Image i = rewardVideoCounterImage;
         float unfillRate = 0.003f;
 
-        i.fillAmount = 1;
-        while (i.fillAmount > 0)
+        rewardVideoCounterImage.fillAmount = 1;
+        while (rewardVideoCounterImage.fillAmount > 0)
         {
-            i.fillAmount -= unfillRate;
+            rewardVideoCounterImage.fillAmount -= unfillRate;
            
             yield return new WaitForSeconds(Time.deltaTime / 2);
         }
